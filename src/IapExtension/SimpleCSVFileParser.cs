@@ -42,11 +42,11 @@ namespace IapExtension
             //Normalize linebreaks
             string[] data_rows = text.Replace("\r\n", "\n").Split(new string[] {"\n"}, StringSplitOptions.RemoveEmptyEntries);
 
-            string[][] parsedCells = new string[data_rows.Length][];
             startRow = startRow == -1 ? data_rows.Length - 1 : startRow;
             endRow = endRow == -1 ? data_rows.Length - 1 : endRow;
             var startRowIndex = Math.Min(startRow, endRow);
             var endRowIndex = Math.Max(startRow, endRow);
+            string[][] parsedCells = new string[endRowIndex - startRowIndex + 1][];
             var rowStep = Math.Sign(endRow - startRow);
             int rowIndex = startRow;
             int j = 0;
