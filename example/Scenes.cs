@@ -102,7 +102,8 @@ public static class Scenes
         gameManager.rocks = new Rock[rockNames.Length];
         for (int i = 0; i < rockNames.Length; i++)
         {
-            Rock rock = Make(rockNames[i], foreGround, -200, 700 - 480 * i).AddComponent<Rock>();
+            // Parked below the ship's row, so no rock wraps in a round's first 1.2 s.
+            Rock rock = Make(rockNames[i], foreGround, -200, 200 - 380 * i).AddComponent<Rock>();
             rock.sprite = Sprite(rock.gameObject, "rock");
             rock.leftPosition = rockLeft;
             rock.rightPosition = rockRight;
@@ -115,7 +116,7 @@ public static class Scenes
         }
         RockLimiter rockLimiter = Make("RockLimiter", foreGround, 0, 0).AddComponent<RockLimiter>();
         rockLimiter.rock1 = gameManager.rocks[1];
-        rockLimiter.rock2 = gameManager.rocks[0];
+        rockLimiter.rock2 = gameManager.rocks[3];
 
         gameManager.scoreZone = Make("ScoreZone", foreGround, 0, 510).AddComponent<ScoreZone>();
         Collider(gameManager.scoreZone.gameObject, 600, 20, true);

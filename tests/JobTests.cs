@@ -52,7 +52,7 @@ public class JobTests : GameTest
         Assert.NotNull(Find("HintsPanel"));
         Assert.Equal("0", Text("ScoreLabel"));
         Assert.Null(Find("KeyboardController"));
-        Assert.Equal(700, Position("Rock-Left1").y);
+        Assert.Equal(200, Position("Rock-Left1").y);
         Do("click HintsButton");
         Assert.Null(Find("HintsPanel"));
         Assert.NotNull(Find("KeyboardController"));
@@ -63,9 +63,9 @@ public class JobTests : GameTest
         Assert.Equal("1", Text("GetReadyLabel"));
         Do("wait 1");
         Assert.Equal("GO!", Text("GetReadyLabel"));
-        Assert.Equal(700, Position("Rock-Left1").y);
+        Assert.Equal(200, Position("Rock-Left1").y);
         Do("wait 1.1");
-        Assert.NotEqual(700, Position("Rock-Left1").y);
+        Assert.NotEqual(200, Position("Rock-Left1").y);
     }
 
     [Fact]
@@ -102,13 +102,14 @@ public class JobTests : GameTest
     public void PassingRocksScoreWithEffectForLeftRocks()
     {
         StartRound();
-        Do("click HintsButton", "key D", "wait 5.3");
+        Do("click HintsButton", "key D", "wait 4.5");
         Assert.Equal("10", Text("ScoreLabel"));
         Assert.Equal("+10", Text("GainScoreLabel"));
         Do("wait 0.7");
         Assert.Null(Find("GainScoreEffect(Clone)"));
-        Do("wait 0.5");
-        Assert.Equal("20", Text("ScoreLabel"));
+        // Rock-Left2 scores with an effect that is gone again before Rock-Right2 scores without.
+        Do("wait 1.35");
+        Assert.Equal("40", Text("ScoreLabel"));
         Assert.Null(Find("GainScoreEffect(Clone)"));
     }
 
@@ -116,21 +117,21 @@ public class JobTests : GameTest
     public void CrashShowsGameOverAndKeepsNewBestAfterRestart()
     {
         StartRound();
-        Do("click HintsButton", "key D", "wait 6.1", "key A", "wait 0.2");
+        Do("click HintsButton", "key D", "wait 5.3", "key A", "wait 0.2");
         Assert.Equal("躲避_0005", Find("UFO").GetComponent<UISprite>().spriteName);
-        float rockY = Position("Rock-Left2").y;
+        float rockY = Position("Rock-Right1").y;
         Do("wait 0.5");
-        Assert.Equal(rockY, Position("Rock-Left2").y);
+        Assert.Equal(rockY, Position("Rock-Right1").y);
         Assert.Null(Find("GameOverPanel"));
         Do("wait 0.5");
-        Assert.Equal("20", Text("FinalScoreLabel"));
+        Assert.Equal("10", Text("FinalScoreLabel"));
         Assert.Equal("0", Text("BestScoreLabel"));
         Assert.NotNull(Find("NewHighScore"));
 
         World.Reset();
         PlayerPrefs.path = PlayerPrefs.path;
         Program.Start();
-        Assert.Equal("20", Text("BestScoreLabel"));
+        Assert.Equal("10", Text("BestScoreLabel"));
     }
 
     [Fact]
@@ -240,7 +241,7 @@ public class JobTests : GameTest
         Assert.Equal("背景循环备选01", sources[0].clip.name);
         Assert.True(sources[0].isPlaying);
         Assert.Equal("得分备选01", sources[1].lastOneShot.name);
-        Do("wait 5");
+        Do("wait 4.5");
         Assert.False(sources[0].isPlaying);
         Assert.Equal("撞击爆炸音效", sources[1].lastOneShot.name);
     }
