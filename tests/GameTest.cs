@@ -34,6 +34,15 @@ public abstract class GameTest : IDisposable
         Do("click StartButton");
     }
 
+    /// <summary>
+    /// As a restarted program: a new world, with PlayerPrefs read again from the file.
+    /// </summary>
+    protected static void Restart()
+    {
+        World.Reset();
+        PlayerPrefs.path = PlayerPrefs.path;
+    }
+
     protected static void SetGems(int gems)
     {
         PlayerPrefs.SetString("IAP_EXT_GEM", new EncryptedData<int>(gems).EncryptedValue);

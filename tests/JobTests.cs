@@ -128,8 +128,7 @@ public class JobTests : GameTest
         Assert.Equal("0", Text("BestScoreLabel"));
         Assert.NotNull(Find("NewHighScore"));
 
-        World.Reset();
-        PlayerPrefs.path = PlayerPrefs.path;
+        Restart();
         Program.Start();
         Assert.Equal("10", Text("BestScoreLabel"));
     }
@@ -209,8 +208,7 @@ public class JobTests : GameTest
         Assert.Equal("Background-theme1", Find("Background").GetComponent<UITexture>().mainTexture.name);
         Assert.Equal("Backdrop-theme1", Find("Backdrop").GetComponent<SpriteRenderer>().sprite.name);
 
-        PlayerPrefs.path = PlayerPrefs.path;
-        World.Reset();
+        Restart();
         ShopChargeManager.Instance.SetThemeName("theme1");
         StartRound();
         Assert.Equal("Background-theme1", Find("Background").GetComponent<UITexture>().mainTexture.name);
