@@ -115,9 +115,8 @@ public class Scroller : MonoBehaviour
         }
 
         // A wrap is detected when the whole number of spans passed changes, e.g. 1900 to 1930 with
-        // a height of 1920. The cast truncates toward zero, so every value between -height and
-        // height counts as span 0.
-        if ((int)((delta + offsetAfter) / height) != (int)((delta + offsetBefore) / height))
+        // a height of 1920. Floor counts below zero too, so -5 is in span -1 and 10 in span 0.
+        if (Math.Floor((delta + offsetAfter) / height) != Math.Floor((delta + offsetBefore) / height))
             OnScrollReturn();
     }
 

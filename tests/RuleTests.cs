@@ -194,6 +194,7 @@ public class RuleTests : GameTest
         GameObject cell = World.RegisterPrefab("Cell", () => new GameObject("Cell"));
         TableAssistant<string> assistant = new TableAssistant<string>(grid.AddComponent<UIScrollView>(), grid.AddComponent<UIGrid>(), cell);
         List<string> configured = new List<string>();
+        Assert.Empty(assistant.GetDatas());
         assistant.UpdateTable(new List<string> { "a", "b" }, (theObject, theData, theIndex) => configured.Add(theObject.name + theData + theIndex));
         Assert.Equal(new[] { "Cell(Clone)a0", "Cell(Clone)b1" }, configured);
         Assert.True(grid.GetComponent<UIGrid>().repositionNow);

@@ -42,6 +42,11 @@ namespace IapExtension
             //Normalize linebreaks
             string[] data_rows = text.Replace("\r\n", "\n").Split(new string[] {"\n"}, StringSplitOptions.RemoveEmptyEntries);
 
+            //No rows from startRow on, e.g. a header row alone
+            if (endRow == -1 && startRow >= data_rows.Length)
+            {
+                return new string[0][];
+            }
             startRow = startRow == -1 ? data_rows.Length - 1 : startRow;
             endRow = endRow == -1 ? data_rows.Length - 1 : endRow;
             var startRowIndex = Math.Min(startRow, endRow);
@@ -105,6 +110,11 @@ namespace IapExtension
             //Read headers
             string[] headers = parsedCSV[headerRow];
 
+            //No data rows, e.g. a header row alone
+            if (endDataRow == -1 && startDataRow >= parsedCSV.Length)
+            {
+                return new Dictionary<string, string>[0];
+            }
             startDataRow = startDataRow == -1 ? parsedCSV.Length - 1 : startDataRow;
             endDataRow = endDataRow == -1 ? parsedCSV.Length - 1 : endDataRow;
             var startDataRowIndex = Math.Min(startDataRow, endDataRow);

@@ -113,8 +113,8 @@ namespace IapExtension
 		
 		
 		public List<T> GetDatas() {
-			// Copies, so callers cannot change the assistant's own lists.
-			return new List<T>(_datas);
+			// Copies, so callers cannot change the assistant's own lists; empty before any data.
+			return _datas == null ? new List<T>() : new List<T>(_datas);
 		}
 		
 		public List<GameObject> GetCells() {
