@@ -39,21 +39,21 @@ public class ParallaxViewObject : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        Vector3     viewPosition = placeholder.transform.localPosition;
+        Vector3     restPosition = placeholder.transform.localPosition;
 
-        Vector3     ufoPosition = root.viewPoint.localPosition;
+        Vector3     viewPointPosition = root.viewPoint.localPosition;
         // A view point at z zero would cause a divide by zero, so the object is left where it is.
-        if (ufoPosition.z == 0)
+        if (viewPointPosition.z == 0)
             return;
 
         // With the view point at (100, 0, -50) and a rest position of (0, 0, -25), the scale is
         // 0.5 and the new x is -50.
-        float       parallaxScale = viewPosition.z / ufoPosition.z;
+        float       parallaxScale = restPosition.z / viewPointPosition.z;
 
-        float       newX = -ufoPosition.x * parallaxScale + viewPosition.x;
-        float       newY = -ufoPosition.y * parallaxScale + viewPosition.y;
+        float       newX = -viewPointPosition.x * parallaxScale + restPosition.x;
+        float       newY = -viewPointPosition.y * parallaxScale + restPosition.y;
 
-        transform.localPosition = new Vector3(newX, newY, viewPosition.z);
+        transform.localPosition = new Vector3(newX, newY, restPosition.z);
     }
 
     /// <summary>
