@@ -321,8 +321,7 @@ namespace IapExtension
         public string GetThemeName() {
             lock (_updateProductLock) {
                 string encThemeName = PlayerPrefs.GetString(KEY_THEME);
-                string val = new EncryptedData<string>(encThemeName, false) { EncryptedValue = PlayerPrefs.GetString(KEY_THEME) }.Value;
-                return val;
+                return new EncryptedData<string>(encThemeName, false).Value;
             }
         }
 
@@ -523,7 +522,7 @@ namespace IapExtension
                 switch (data.ProductType)
                 {
                     case ProductType.Gem:
-                        icon = Math.Max(1, (int)(((float)countGem + 1f) / iconCountGem * PRODUCTICON_COUNT_GEM));
+                        icon = Math.Max(1, (int)((countGem + 1f) / iconCountGem * PRODUCTICON_COUNT_GEM));
                         data.ProductIcon = String.Format(PRODUCTICON_GEM, icon);
                         countGem++;
                         break;
